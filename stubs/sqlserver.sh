@@ -11,8 +11,8 @@ if ! dpkg -s postgresql unixodbc odbc-postgresql >/dev/null 2>&1; then
     apt-get update
     DEBIAN_FRONTEND=noninteractive apt-get install -y postgresql unixodbc odbc-postgresql
 fi
-bin=$(ls -d /usr/lib/postgresql/*/bin | sort -V | tail -n 1)
 pg_isready -q -h localhost -p $port && exit 0
+bin=$(ls -d /usr/lib/postgresql/*/bin | sort -V | tail -n 1)
 
 # initdb refuses root, so the cluster is the postgres user's, in a folder of its own
 rm -rf "$data"

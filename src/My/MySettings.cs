@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Configuration;
-using System.Diagnostics;
 using System.Runtime.CompilerServices;
 
 namespace MODPOPORUPDT.My
