@@ -46,7 +46,6 @@ create table icitemctrl (ctrlcode varchar(20), ctrldesc varchar(100));
 create table icitemType (itemtype varchar(30));
 create table icitemgroup (itemgroup varchar(30));
 create table ICItemBrands (brandcode varchar(20), branddesc varchar(100));
-create view ICBrands as select brandcode, branddesc from ICItemBrands;
 create table ICCate (catecode varchar(20), catedesc varchar(100));
 
 create table OPFeedbacktypes (fbackdesc varchar(100));

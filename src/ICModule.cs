@@ -250,10 +250,10 @@ namespace MODPOPORUPDT
         {
             // Company details are written into every row as fixed columns, so the invoice report
             // can print the header from the same row set as the lines.
-            mQuery = "select '" + DLLModule.sCompName + "' as distname,";
-            mQuery = mQuery + "'" + DLLModule.sCompaddr + "' as distaddr,'" + DLLModule.sComptelno + "' as disttel,";
-            mQuery = mQuery + "'" + DLLModule.sCompUrl + "' as url,'" + DLLModule.sCompemailid + "' as emailid,";
-            mQuery = mQuery + "'" + DLLModule.sCompgstno + "' as sregno,'" + DLLModule.sCompntnno + "' as ntnno,";
+            mQuery = "select '" + SqlText(DLLModule.sCompName) + "' as distname,";
+            mQuery = mQuery + "'" + SqlText(DLLModule.sCompaddr) + "' as distaddr,'" + SqlText(DLLModule.sComptelno) + "' as disttel,";
+            mQuery = mQuery + "'" + SqlText(DLLModule.sCompUrl) + "' as url,'" + SqlText(DLLModule.sCompemailid) + "' as emailid,";
+            mQuery = mQuery + "'" + SqlText(DLLModule.sCompgstno) + "' as sregno,'" + SqlText(DLLModule.sCompntnno) + "' as ntnno,";
             mQuery = mQuery + "1 as quatationid,";
             // Several columns are returned twice under different aliases, such as vochno with
             // quatationno and rate with price. Different report layouts can bind to whichever name
@@ -294,7 +294,7 @@ namespace MODPOPORUPDT
             mQuery = mQuery + "left join icitems" + DLLModule.sYearTag + " d on d.brancode=a.brancode and d.itemcode=b.itemcode) ";
             mQuery = mQuery + "left join glaccts" + DLLModule.sYearTag + " e on e.brancode=a.brancode and e.acctcode=a.spercode) ";
             mQuery = mQuery + "left join icitempict f on f.itemcode=b.itemcode) ";
-            mQuery = mQuery + "left join ICBrands g on g.brandcode=d.brandcode) ";
+            mQuery = mQuery + "left join ICItemBrands g on g.brandcode=d.brandcode) ";
             // isnull on b.iscancel keeps header rows that have no line joined. Cancelled headers
             // and cancelled lines are both dropped.
             mQuery = mQuery + "where isnull(a.iscancel,0)<=0 and isnull(b.iscancel,0)<=0 and a.brancode=" + DLLModule.sBranCode + " ";

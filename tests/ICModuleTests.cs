@@ -104,6 +104,7 @@ namespace MODPOPORUPDT.Tests
         [Fact]
         public void GetSalesQueryGivesTheInvoiceLinesOfItsSign()
         {
+            DLLModule.sCompaddr = "12 King's Road";
             Rows("glmast", "brancode,vochtype,vochno,vochdate,prtyname,corrcode,spercode",
                 new object[] { 1, "SAL", "24030001", new DateTime(2024, 3, 5), "Walk-in", "C1", "S1" });
             Rows("glaccts", "brancode,acctcode,acctdesc,address,telno",
@@ -123,6 +124,7 @@ namespace MODPOPORUPDT.Tests
             Assert.Equal(new[] { "1", "4" }, Column(sale, "tranno").OrderBy(n => n).ToArray());
             DataRow line = sale.Select("tranno=1")[0];
             Assert.Equal("Test Traders", line["distname"]);
+            Assert.Equal("12 King's Road", line["distaddr"]);
             Assert.Equal("Walk-in", line["prtyname"]);
             Assert.Equal("Main Road", line["address1"]);
             Assert.Equal("Ali - 0300", line["spername"]);
