@@ -39,7 +39,7 @@ namespace MODPOPORUPDT
             mQuery = mQuery + "and itemcode='" + SqlText(Strings.Trim(m_itemcode)) + "' ";
             // Branches 1 and 3 share one cost pool, and so do 2 and 4. Any branch code other than
             // 1 or 3 falls into the 2 and 4 pool.
-            if (Conversion.Val((object)m_brancode) == 1 | Conversion.Val((object)m_brancode) == 3)
+            if (Conversion.Val(m_brancode) == 1 | Conversion.Val(m_brancode) == 3)
                 mQuery = mQuery + "and brancode in(1,3) ";
             else
                 mQuery = mQuery + "and brancode in(2,4) ";
@@ -77,7 +77,7 @@ namespace MODPOPORUPDT
             // The stored rate is kept per item, branch pool and currency. Only the PRS row is
             // read, and only its first row when the pool has more than one.
             mQuery = "Select * from icitemrate" + DLLModule.sYearTag + " where itemcode='" + SqlText(Strings.Trim(m_itemcode)) + "' ";
-            if (Conversion.Val((object)m_brancode) == 1 | Conversion.Val((object)m_brancode) == 3)
+            if (Conversion.Val(m_brancode) == 1 | Conversion.Val(m_brancode) == 3)
                 mQuery = mQuery + "and brancode in(1,3) ";
             else
                 mQuery = mQuery + "and brancode in(2,4) ";
@@ -88,7 +88,7 @@ namespace MODPOPORUPDT
 
             // Returns 0 both when no rate row exists and when the stored rate is null.
             if (col.Rows.Count >= 1)
-                GetCostRate = Conversions.ToDecimal(Interaction.IIf(col.Rows[0]["costrate"] == DBNull.Value, (object)0, col.Rows[0]["costrate"]));
+                GetCostRate = Conversions.ToDecimal(Interaction.IIf(col.Rows[0]["costrate"] == DBNull.Value, 0, col.Rows[0]["costrate"]));
 
             return GetCostRate;
         }
@@ -106,7 +106,7 @@ namespace MODPOPORUPDT
             mQuery = mQuery + "from glmast" + DLLModule.sYearTag + " ";
             // The branch code goes into the query unquoted and must be numeric. The voucher type
             // is quoted and escaped.
-            mQuery = Conversions.ToString(Operators.ConcatenateObject(Operators.ConcatenateObject(Operators.ConcatenateObject(Operators.ConcatenateObject((object)(mQuery + "where vochtype='"), SqlText(mvochtype)), (object)"' and brancode="), mbrancode), (object)" "));
+            mQuery = mQuery + "where vochtype='" + SqlText(mvochtype) + "' and brancode=" + mbrancode + " ";
             // Voucher numbers are eight digits: a yyMM prefix from the voucher date followed by a
             // four-digit running number. Only numbers from the same year-month are searched.
             mQuery = mQuery + "and left(vochno,4)='" + Strings.Format(mvochdate, "yyMM") + "' ";
@@ -298,12 +298,12 @@ namespace MODPOPORUPDT
             // isnull on b.iscancel keeps header rows that have no line joined. Cancelled headers
             // and cancelled lines are both dropped.
             mQuery = mQuery + "where isnull(a.iscancel,0)<=0 and isnull(b.iscancel,0)<=0 and a.brancode=" + DLLModule.sBranCode + " ";
-            mQuery = Conversions.ToString(Operators.ConcatenateObject(Operators.ConcatenateObject((object)(mQuery + "and a.vochtype='"), SqlText(m_vochtype)), (object)"' "));
-            mQuery = Conversions.ToString(Operators.ConcatenateObject(Operators.ConcatenateObject((object)(mQuery + "and a.vochno='"), SqlText(m_vochno)), (object)"' "));
+            mQuery = mQuery + "and a.vochtype='" + SqlText(m_vochtype) + "' ";
+            mQuery = mQuery + "and a.vochno='" + SqlText(m_vochno) + "' ";
 
             // Type 3 prints the lines with sign -1. Every other type prints the lines with sign 0
             // (or no sign), so one voucher can give two different invoices.
-            if (Operators.ConditionalCompareObjectEqual(m_type, (object)3, false))
+            if (Operators.ConditionalCompareObjectEqual(m_type, 3, false))
                 mQuery = mQuery + "and isnull(b.sign,0)=-1 ";
             else
                 mQuery = mQuery + "and isnull(b.sign,0)=0 ";
