@@ -27,9 +27,8 @@ namespace MODPOPORUPDT
         public static decimal CalcCostRate(decimal m_brancode, string m_itemcode)
         {
             DataTable col;
-            decimal CalcCostRate = 0m;
+            decimal costRate = 0m;
 
-            CalcCostRate = 0m;
             // The average cost is total cost amount over total cost quantity for the item, with
             // the division done by the server function Calcdiv. For example, 1000 in cost over 40
             // units gives a rate of 25.
@@ -53,16 +52,11 @@ namespace MODPOPORUPDT
             if (col.Rows.Count >= 1)
             {
                 // A null aggregate means no matching lines, and the rate then stays 0.
-                if (col.Rows[0]["costrate"] == DBNull.Value)
-                {
-                }
-                else
-                {
-                    CalcCostRate = new decimal(Conversion.Val(col.Rows[0]["costrate"]));
-                }
+                if (col.Rows[0]["costrate"] != DBNull.Value)
+                    costRate = new decimal(Conversion.Val(col.Rows[0]["costrate"]));
             }
 
-            return CalcCostRate;
+            return costRate;
         }
 
         // ================================================================
@@ -71,9 +65,8 @@ namespace MODPOPORUPDT
         public static decimal GetCostRate(decimal m_brancode, string m_itemcode, string m_vochtype, string m_vochno)
         {
             DataTable col;
-            decimal GetCostRate = 0m;
+            decimal costRate = 0m;
 
-            GetCostRate = 0m;
             // The stored rate is kept per item, branch pool and currency. Only the PRS row is
             // read, and only its first row when the pool has more than one.
             mQuery = "Select * from icitemrate" + DLLModule.sYearTag + " where itemcode='" + SqlText(Strings.Trim(m_itemcode)) + "' ";
@@ -88,9 +81,9 @@ namespace MODPOPORUPDT
 
             // Returns 0 both when no rate row exists and when the stored rate is null.
             if (col.Rows.Count >= 1)
-                GetCostRate = Conversions.ToDecimal(Interaction.IIf(col.Rows[0]["costrate"] == DBNull.Value, 0, col.Rows[0]["costrate"]));
+                costRate = Conversions.ToDecimal(Interaction.IIf(col.Rows[0]["costrate"] == DBNull.Value, 0, col.Rows[0]["costrate"]));
 
-            return GetCostRate;
+            return costRate;
         }
 
         // ================================================================
@@ -113,7 +106,7 @@ namespace MODPOPORUPDT
 
             col = DBFunctions.getdata(DBFunctions.dsnCompType, DBFunctions.dsnCompStr, mQuery);
 
-            if (!(col.Rows.Count < 1))
+            if (col.Rows.Count >= 1)
             {
                 // Null means no voucher of this type yet in the branch and month, so numbering
                 // starts at 0001. For March 2024 that gives "24030001".
