@@ -1,7 +1,5 @@
-using System.CodeDom.Compiler;
 using System.ComponentModel.Design;
 using System.Diagnostics;
-using System.Windows.Forms;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 
