@@ -20,8 +20,7 @@ namespace MODPOPORUPDT.My.Resources
             {
                 if (object.ReferenceEquals(resourceMan, null))
                 {
-                    System.Resources.ResourceManager temp = new System.Resources.ResourceManager("MODPOPORUPDT.Resources", typeof(Resources).Assembly);
-                    resourceMan = temp;
+                    resourceMan = new System.Resources.ResourceManager("MODPOPORUPDT.Resources", typeof(Resources).Assembly);
                 }
                 return resourceMan;
             }
